@@ -81,12 +81,6 @@ namespace EvSharedStruct
         }
     }
 
-    public class EvPlanetSettings
-    {
-        public Matrix WORLD_MATRIX  = Matrix.Identity;
-        public string FILE_NAME     = "";
-    }
-
     public class EvPlanetSettingsReader : ContentTypeReader<EvPlanetSettings>
     {
         /// <summary>
@@ -150,56 +144,6 @@ namespace EvSharedStruct
 
             return championship;
         }
-    }
-
-    /// <summary>
-    /// Holds the geometry and look of one track: the centre-line points, road widths at given
-    /// positions, smoothing count, guard-rail physics values and the texture and normal map names
-    /// for road, back road and guard rails.
-    /// </summary>
-    public class EvTrackData
-    {
-        //Class which store one point of a track
-        public class TrackPoint
-        {       
-            public Vector3 m_point;
-        }
-
-        //Class which store the width of the track at the specified position
-        public class TrackWidth
-        {
-            public Vector3 m_position;
-            public float m_width;
-        }
-
-        //List of all points describing the track
-        public List<TrackPoint> m_track_points = new List<TrackPoint>();
-       
-        //List of the width of the road
-        public List<TrackWidth> m_track_width;
-
-        //The number of values to smooth when computing the track. (170 for instance)
-        public int m_smooth_values_count;
-
-        //Default road width
-        public float m_default_road_width;
-
-        //Guard rails physic components
-        public float m_guard_rails_resitution;
-        public float m_guard_rails_friction;
-
-
-        //road texture name
-        public string m_road_texture_name;
-        public string m_road_normal_name;
-
-        //Back road texture
-        public string m_back_road_texture_name;
-        public string m_back_road_normal_name;
-
-        //Guard rail texture
-        public string m_guard_rail_texture_name;
-        public string m_guard_rail_normal_name;
     }
 
     public class EvTrackDataReader : ContentTypeReader<EvTrackData>
@@ -617,13 +561,6 @@ namespace EvSharedStruct
  
             return turbo;
         }
-    }
-
-    public class WipeZeroSettings
-    {
-        public List<RaceInfo> m_races_info;
-        public List<ChampionshipInfo> m_championship_info;
-        public List<CarInfo> m_car_info;
     }
 
     /// <summary>

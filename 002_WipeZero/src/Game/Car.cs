@@ -923,7 +923,7 @@ namespace WipeZero.Game
 
                 // Settings are loaded through the content pipeline from the "carSettings" folder,
                 // using the car name as the asset name.
-                l_settings = m_content.Load<CarSettings>(System.IO.Path.Combine(EvDirectories.ContentDirectory, "carSettings\\" + a_filePath));
+                l_settings = m_content.Load<CarSettings>(System.IO.Path.Combine(EvDirectories.ContentDirectory, "carSettings/" + a_filePath));
                 
                 m_Shape = m_Engine.CreateModel(l_settings.m_CarShapeFilePath, m_content);
 

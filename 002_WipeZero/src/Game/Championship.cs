@@ -176,7 +176,7 @@ namespace WipeZero.Game
 
         public void Load(String a_file_name)
         {
-            ChampionshipSettings l_championship_settings = m_engine.Game.Content.Load<ChampionshipSettings>(Path.Combine(EvDirectories.ContentDirectory, "championshipSettings\\" + a_file_name));
+            ChampionshipSettings l_championship_settings = m_engine.Game.Content.Load<ChampionshipSettings>(Path.Combine(EvDirectories.ContentDirectory, "championshipSettings/" + a_file_name));
             // Appends to m_races, so the race list comes from the loaded settings file.
             m_races.AddRange(l_championship_settings.m_ChampionshipRacesNames);
             m_championship_name = a_file_name;

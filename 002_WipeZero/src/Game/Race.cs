@@ -56,7 +56,8 @@ namespace WipeZero.Game
         {
             TIME_TRIAL = 0,
             NORMAL = 1,
-            CHAMPIONSHIP = 2
+            CHAMPIONSHIP = 2,
+            CHALLENGE = 3
         }
 
         public Player Player
@@ -105,7 +106,7 @@ namespace WipeZero.Game
             string worldName = a_raceFile + "_world";
             m_Engine.CreateWorld(worldName, m_content);
 
-            RaceSettings rs = m_content.Load<RaceSettings>(Path.Combine(EvDirectories.ContentDirectory, "raceSettings\\" + a_raceFile));
+            RaceSettings rs = m_content.Load<RaceSettings>(Path.Combine(EvDirectories.ContentDirectory, "raceSettings/" + a_raceFile));
 
             // The player needs the lap count from the race settings, so it is created only after
             // those settings are loaded.

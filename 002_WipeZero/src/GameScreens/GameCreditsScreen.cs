@@ -5,6 +5,7 @@ using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.Input;
 
 using Evolv.EvGameState.EvGameScreens;
+using Evolv.EvGameState;
 using Evolv.EvGraphics;
 using Evolv;
 

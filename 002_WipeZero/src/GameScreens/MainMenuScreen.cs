@@ -3,6 +3,7 @@ using System;
 using System.IO;
 
 using Microsoft.Xna.Framework;
+using static WipeZero.WipeZero;
 using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.GamerServices;
@@ -45,6 +46,53 @@ namespace WipeZero.GameScreens
 
         private EvRouletteMenuItem m_buy_entry;
         #endregion
+
+        public MainMenuScreen(EvEngine an_engine)
+            : base("Main Menu", "menuCursor", an_engine)
+        {
+            EvRouletteMenuItem single_race = new EvRouletteMenuItem("Single Race", "", BACKGROUND_NAME);
+            EvRouletteMenuItem championship = new EvRouletteMenuItem("Championship", "", BACKGROUND_NAME);
+            EvRouletteMenuItem time_trial = new EvRouletteMenuItem("Time Trial", "", BACKGROUND_NAME);
+            EvRouletteMenuItem high_scores = new EvRouletteMenuItem("High Scores", "", BACKGROUND_NAME);
+            EvRouletteMenuItem options = new EvRouletteMenuItem("Options", "", BACKGROUND_NAME);
+            EvRouletteMenuItem credits = new EvRouletteMenuItem("Credits", "", BACKGROUND_NAME);
+
+            SetEntryParameters(single_race);
+            SetEntryParameters(championship);
+            SetEntryParameters(time_trial);
+            SetEntryParameters(high_scores);
+            SetEntryParameters(options);
+            SetEntryParameters(credits);
+
+            single_race.m_on_selected_event += OnSimpleRaceSelection;
+            championship.m_on_selected_event += OnChampionshipSelection;
+            time_trial.m_on_selected_event += OnTimeTrialSelection;
+            high_scores.m_on_selected_event += OnHighScoreSelection;
+            options.m_on_selected_event += OnOptionsSelection;
+            credits.m_on_selected_event += OnCreditsSelection;
+
+            MenuEntries.Add(single_race);
+            MenuEntries.Add(championship);
+            MenuEntries.Add(time_trial);
+            MenuEntries.Add(high_scores);
+            MenuEntries.Add(options);
+            MenuEntries.Add(credits);
+
+            // Only a trial offers to buy the game; Update removes the entry once it is bought.
+            if (Guide.IsTrialMode)
+            {
+                m_buy_entry = new EvRouletteMenuItem(GameResource.BuyGameStatus, GameResource.BuyGame, BACKGROUND_NAME);
+                SetEntryParameters(m_buy_entry);
+                m_buy_entry.m_on_selected_event += OnBuyGame;
+                MenuEntries.Add(m_buy_entry);
+            }
+
+            MenuPositionX = 250;
+            MenuPositionY = 330;
+            TitleColor = Color.Chartreuse;
+
+            TransitionOnTime = TimeSpan.FromSeconds(0.2f);
+        }
 
         #region Events handling
 
@@ -210,7 +258,7 @@ namespace WipeZero.GameScreens
 
             // The settings are loaded here and later handed to the race and championship screens.
             // Those handlers rely on this method having run first.
-            m_settings = m_content.Load<WipeZeroSettings>(Path.Combine(EvDirectories.ContentDirectory, "Settings\\GameSettings"));
+            m_settings = m_content.Load<WipeZeroSettings>(Path.Combine(EvDirectories.ContentDirectory, "Settings/GameSettings"));
 
             //Loading sounds
             Engine.SoundManager.SetStreamedWaveBank("MusicBank.xwb");

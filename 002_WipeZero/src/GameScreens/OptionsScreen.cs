@@ -205,26 +205,26 @@ namespace WipeZero.GameScreens
                 if (m_selected_entry == 0)
                 {
                     m_engine.FontManager.DrawString(ref l_text1, PAD_CONFIG_POSITON,
-                        Microsoft.Xna.Framework.Graphics.Color.White,
+                        Color.White,
                         EvGraphics.EvFontManager.EvFontAlignment.EvAlignLeft, 1, 1f);
                 }
                 else
                 {
                     m_engine.FontManager.DrawString(ref l_text1, PAD_CONFIG_POSITON,
-                        Microsoft.Xna.Framework.Graphics.Color.Gray,
+                        Color.Gray,
                         EvGraphics.EvFontManager.EvFontAlignment.EvAlignLeft, 1, 1f);
                 }
                 l_text1 = "Vibrations";
                 if (m_selected_entry == 1)
                 {
                     m_engine.FontManager.DrawString(ref l_text1, RUMBLE_CONFIG_POSITON,
-                        Microsoft.Xna.Framework.Graphics.Color.White,
+                        Color.White,
                         EvGraphics.EvFontManager.EvFontAlignment.EvAlignLeft, 1, 1f);
                 }
                 else
                 {
                     m_engine.FontManager.DrawString(ref l_text1, RUMBLE_CONFIG_POSITON,
-                        Microsoft.Xna.Framework.Graphics.Color.Gray,
+                        Color.Gray,
                         EvGraphics.EvFontManager.EvFontAlignment.EvAlignLeft, 1, 1f);
                 }
 

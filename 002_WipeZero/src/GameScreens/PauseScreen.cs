@@ -1,4 +1,5 @@
 using Microsoft.Xna.Framework;
+using static WipeZero.WipeZero;
 using System;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Content;

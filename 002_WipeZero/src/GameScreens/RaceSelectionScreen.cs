@@ -15,7 +15,7 @@ using Evolv.EvGameState.EvGameScreens.EvMenuScreens;
 using Evolv.EvGraphics;
 using Evolv.EvHelpers;
 
-    using WipeZero.Game;
+    using global::WipeZero.Game;
     using Evolv.EvInput;
     using EvSharedStruct;
 

@@ -13,7 +13,7 @@ using Evolv.EvGameState.EvGameScreens;
 using Evolv.EvGameState.EvGameScreens.EvMenuScreens;
 using Microsoft.Xna.Framework.Graphics.PackedVector;
 using Microsoft.Xna.Framework.GamerServices;
-using WipeZero.Game.Race;
+using static WipeZero.Game.Race;
 
 namespace WipeZero.GameScreens
 {

@@ -18,6 +18,7 @@ using Evolv.EvInput;
 using Evolv.EvSettings;
 
 using Microsoft.Xna.Framework;
+using Evolv;
 using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Graphics;
