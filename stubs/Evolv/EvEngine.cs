@@ -99,6 +99,12 @@ namespace Evolv
         public override void Update(GameTime a_game_time)
         {
             EvGamePadsManager.Update();
+            UpdateFrame(a_game_time);
+        }
+
+        /// <summary>Everything a frame updates once the input has been read.</summary>
+        internal void UpdateFrame(GameTime a_game_time)
+        {
             EvDebugCommand.Update();
             UpdateWorld(a_game_time);
             ScreenManager.Update(a_game_time);

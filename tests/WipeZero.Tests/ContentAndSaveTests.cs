@@ -1,0 +1,44 @@
+using System;
+using System.IO;
+using System.Linq;
+using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Content;
+using EvSharedStruct;
+using WipeZero.Game;
+using Xunit;
+
+namespace WipeZero.Tests
+{
+    public class ContentAndSaveTests
+    {
+        public static ContentManager NewContent()
+        {
+            return new ContentManager(new GameServiceContainer(), EvDirectories.ContentDirectory);
+        }
+
+        [Fact]
+        public void GameSettingsLoadThroughTheProjectReader()
+        {
+            WipeZeroSettings l_settings = NewContent().Load<WipeZeroSettings>(Path.Combine(EvDirectories.ContentDirectory, "Settings/GameSettings"));
+
+            Assert.Equal(Race.RACES_NAMES, l_settings.m_races_info.Select(r => r.m_real_name).ToArray());
+            Assert.Equal(Race.SCREEN_RACES_NAMES, l_settings.m_races_info.Select(r => r.m_screen_name).ToArray());
+            Assert.Equal(new[] { 1, 2, 3, 4, 5 }, l_settings.m_races_info.Select(r => r.m_difficulty).ToArray());
+            Assert.Equal(10, l_settings.m_championship_info.Count);
+            Assert.Equal(Car.CarNames, l_settings.m_car_info.Select(c => c.m_real_name).ToArray());
+            Assert.Equal(8, l_settings.m_car_info.Select(c => c.m_speed).Distinct().Count());
+        }
+
+        [Fact]
+        public void NewSaveHoldsEveryRaceCarAndChampionship()
+        {
+            WipeZeroSave l_save = new WipeZeroSave();
+
+            Assert.Equal(Race.RACES_NAMES, l_save.m_raceInfos.Select(r => r.m_raceName).ToArray());
+            Assert.Equal(Car.CarNames, l_save.m_carInfos.Select(c => c.m_carName).ToArray());
+            Assert.Equal(Championship.m_championshipNames.Take(10), l_save.m_championshipInfos.Select(c => c.m_championshipName));
+            Assert.All(l_save.m_raceInfos, r => Assert.False(r.m_locked));
+            Assert.Equal((int)Controls.eControls.Alternative, l_save.config);
+        }
+    }
+}

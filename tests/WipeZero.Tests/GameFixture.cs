@@ -1,0 +1,69 @@
+using System;
+using System.IO;
+using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.GamerServices;
+using Microsoft.Xna.Framework.Input;
+using Microsoft.Xna.Framework.Storage;
+using Evolv;
+using Evolv.EvGameState;
+using Evolv.EvInput;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace WipeZero.Tests
+{
+    /// <summary>
+    /// The real game, started as Program starts it (one frame run), with its storage in a
+    /// temporary folder. Needs a display (the tests run under xvfb-run).
+    /// </summary>
+    public sealed class GameFixture : IDisposable
+    {
+        public static readonly TimeSpan FRAME = TimeSpan.FromSeconds(1.0 / 60);
+
+        public WipeZero Game { get; private set; }
+        public EvEngine Engine { get; private set; }
+        private TimeSpan m_total;
+
+        public GameFixture()
+        {
+            StorageDevice.RootPath = Path.Combine(Path.GetTempPath(), "WipeZeroTests-" + Guid.NewGuid().ToString("N"));
+            Game = new WipeZero();
+            Game.RunOneFrame();
+            Engine = (EvEngine)Game.Components[0];
+            // The splash screen loads the save and gives way to the main menu.
+            for (int i = 0; i < 600 && !(Top is GameScreens.MainMenuScreen); i++)
+                Step();
+            Assert.IsType<GameScreens.MainMenuScreen>(Top);
+        }
+
+        public EvGameScreen Top { get { return Engine.ScreenManager.Screens[Engine.ScreenManager.Screens.Count - 1]; } }
+
+        /// <summary>Frames of the engine (world, screens) at 60 Hz, with these keys held on pad one.</summary>
+        public void Step(int a_frames = 1, params Keys[] a_keys)
+        {
+            for (int i = 0; i < a_frames; i++)
+            {
+                m_total += FRAME;
+                EvGamePadsManager.Update(new KeyboardState(a_keys));
+                Engine.UpdateFrame(new GameTime(m_total, FRAME));
+            }
+        }
+
+        /// <summary>Presses and releases a key, one frame each.</summary>
+        public void Press(Keys a_key)
+        {
+            Step(1, a_key);
+            Step(1);
+        }
+
+        public void Dispose()
+        {
+            Guide.SimulateTrialMode = true;
+            Game.Dispose();
+        }
+    }
+
+    [CollectionDefinition("game")]
+    public class GameCollection : ICollectionFixture<GameFixture> { }
+}
