@@ -213,7 +213,7 @@ namespace Evolv.EvGameState.EvGameScreens.EvMenuScreens
 
         public Point BackgroundSize { get; set; } = new Point(400, 48);
         public int SelectedEntryPad { get; set; }
-        public int HalfMaxEntries { get; set; } = 3;
+        public int HalfMaxEntries { get; set; } = 7;
         public float MaxTransitionTime { get; set; }
         public Point SelectionTextureOffset { get; set; }
 

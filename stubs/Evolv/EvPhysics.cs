@@ -391,7 +391,7 @@ namespace Evolv.EvPhysics
                 }
             }
 
-            if (a_track != null)
+            if (a_track != null && a_track.Line != null)
             {
                 for (int i = 0; i < m_boxes.Count; ++i)
                 {

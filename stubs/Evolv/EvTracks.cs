@@ -11,7 +11,8 @@ namespace Evolv.EvTracks
 {
     /// <summary>
     /// The track's centre line sampled every SEGMENT_LENGTH units: point, forward (along the track),
-    /// up (world up made square to the forward) and road width at each sample.
+    /// up (world up made square to the forward) and road width at each sample. Its frames are
+    /// Forward along the track, Up the track's up and Right = Cross(Up, Forward).
     /// </summary>
     public class EvTrackLine
     {
@@ -105,7 +106,13 @@ namespace Evolv.EvTracks
             Vector3 l_up = Vector3.Lerp(m_ups[l_index], m_ups[l_next], l_t);
             a_width = MathHelper.Lerp(m_widths[l_index], m_widths[l_next], l_t);
             a_length = (l_index + l_t) * m_segment_length;
-            a_frame = Matrix.CreateWorld(l_position, l_forward, l_up);
+            // Right is Cross(Up, Forward), so that Cross(Forward, Right) is Up, as the game's
+            // Respawn builds the car's upright frame from them.
+            a_frame = Matrix.Identity;
+            a_frame.Forward = l_forward;
+            a_frame.Right = Vector3.Normalize(Vector3.Cross(l_up, l_forward));
+            a_frame.Up = Vector3.Cross(l_forward, a_frame.Right);
+            a_frame.Translation = l_position;
         }
 
         /// <summary>

@@ -91,7 +91,7 @@ namespace WipeZero.Game
         {
             // Off the track there is no lateral target, so the car does not steer here at all.
             if (OnTrack) {    
-                Vector3 l_vectorCarToPoint = nTrackMatrix.Translation;
+                Vector3 l_vectorCarToPoint = Shape.Position;
                 Vector3 l_vectorPoint = nTrackMatrix.Translation;
                 Vector3 l_right = nTrackMatrix.Right;
 
