@@ -93,7 +93,7 @@ namespace Evolv.EvGraphics
                 case EvFontAlignment.RIGHT: l_at.X -= l_size.X; break;
             }
             SpriteFont l_font = m_font;
-            m_screen_manager.Queue(b => b.DrawString(l_font, l_text, l_at, a_color, 0, Vector2.Zero, a_scale, SpriteEffects.None, 0));
+            m_screen_manager.Queue(b => b.DrawString(l_font, l_text, l_at, a_color, 0, Vector2.Zero, a_scale, SpriteEffects.None, 0), true);
         }
 
         /// <summary>A button icon followed by text; the icon is drawn when there is one.</summary>

@@ -354,11 +354,15 @@ namespace Evolv.EvPhysics
 
         public List<EvCollisionBox> m_boxes = new List<EvCollisionBox>();
         public List<KeyValuePair<EvCollisionBox, EvForce>> m_forces = new List<KeyValuePair<EvCollisionBox, EvForce>>();
+        /// <summary>Pairs of boxes touching at the last step, and at this one.</summary>
+        private HashSet<(EvCollisionBox, EvCollisionBox)> m_touching = new HashSet<(EvCollisionBox, EvCollisionBox)>();
+        private HashSet<(EvCollisionBox, EvCollisionBox)> m_touching_now = new HashSet<(EvCollisionBox, EvCollisionBox)>();
 
         public void Clear()
         {
             m_boxes.Clear();
             m_forces.Clear();
+            m_touching.Clear();
         }
 
         public void Step(GameTime a_game_time, EvTrack a_track)
@@ -399,6 +403,7 @@ namespace Evolv.EvPhysics
                 }
             }
 
+            m_touching_now.Clear();
             for (int i = 0; i < m_boxes.Count; ++i)
             {
                 for (int j = i + 1; j < m_boxes.Count; ++j)
@@ -406,6 +411,9 @@ namespace Evolv.EvPhysics
                     CollideBoxes(m_boxes[i], m_boxes[j], a_game_time);
                 }
             }
+            HashSet<(EvCollisionBox, EvCollisionBox)> l_swap = m_touching;
+            m_touching = m_touching_now;
+            m_touching_now = l_swap;
         }
 
         /// <summary>
@@ -474,7 +482,8 @@ namespace Evolv.EvPhysics
 
         /// <summary>
         /// Two boxes touch when they overlap on each of their six face axes; they are pushed apart
-        /// along the axis of least overlap and their closing speed along it is reflected.
+        /// along the axis of least overlap and their closing speed along it is reflected. The
+        /// collision is reported when they start touching, not again while they stay in contact.
         /// </summary>
         private void CollideBoxes(EvCollisionBox a_first, EvCollisionBox a_second, GameTime a_game_time)
         {
@@ -517,6 +526,11 @@ namespace Evolv.EvPhysics
                 l_b.Velocity -= l_normal * (l_impulse * l_b.InverseMass);
             }
 
+            m_touching_now.Add((a_first, a_second));
+            if (m_touching.Contains((a_first, a_second)))
+            {
+                return;
+            }
             Vector3 l_contact = (l_a.Position + l_b.Position) * 0.5f;
             a_first.RaiseCollideAgainstBox(a_second, l_contact, l_normal, a_game_time);
             a_second.RaiseCollideAgainstBox(a_first, l_contact, -l_normal, a_game_time);

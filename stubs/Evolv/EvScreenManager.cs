@@ -2,6 +2,7 @@
 // 2D drawing queue flushed once per frame (the screens draw from Update as well as Draw).
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using Evolv.EvGraphics;
@@ -13,7 +14,9 @@ namespace Evolv.EvGameState
     {
         private readonly EvEngine m_engine;
         private readonly List<EvGameScreen> m_screens = new List<EvGameScreen>();
-        private readonly List<Action<SpriteBatch>> m_draw_queue = new List<Action<SpriteBatch>>();
+        /// <summary>Drawings with their layer: each screen's pictures, then its text, screen above screen.</summary>
+        private readonly List<KeyValuePair<int, Action<SpriteBatch>>> m_draw_queue = new List<KeyValuePair<int, Action<SpriteBatch>>>();
+        private int m_layer;
         private SpriteBatch m_sprite_batch;
         private Texture2D m_blank;
         private float m_fade_time;
@@ -97,6 +100,7 @@ namespace Evolv.EvGameState
                 EvGameScreen l_screen = l_to_update[i];
                 if (!m_screens.Contains(l_screen))
                     continue;
+                m_layer = 2 * i;
                 l_screen.UpdateTransition(a_game_time, l_other_screen_has_focus, l_covered);
                 l_screen.Update(a_game_time, l_other_screen_has_focus, l_covered);
                 if (l_screen.ScreenState == EvScreenState.TransitionOn || l_screen.ScreenState == EvScreenState.Active)
@@ -115,11 +119,14 @@ namespace Evolv.EvGameState
         public void Draw(GameTime a_game_time)
         {
             Game.GraphicsDevice.Clear(ClearColor);
-            foreach (EvGameScreen l_screen in m_screens.ToArray())
+            EvGameScreen[] l_screens = m_screens.ToArray();
+            for (int i = 0; i < l_screens.Length; i++)
             {
-                if (l_screen.ScreenState != EvScreenState.Hidden)
-                    l_screen.Draw(a_game_time);
+                m_layer = 2 * i;
+                if (l_screens[i].ScreenState != EvScreenState.Hidden)
+                    l_screens[i].Draw(a_game_time);
             }
+            m_layer = int.MaxValue - 1;
             if (m_fade_time > 0)
             {
                 float l_alpha = 1f - Math.Abs(2f * m_fade_time / m_fade_duration - 1f);
@@ -127,17 +134,20 @@ namespace Evolv.EvGameState
             }
 
             m_sprite_batch.Begin(SpriteSortMode.Deferred, BlendState.NonPremultiplied);
-            foreach (Action<SpriteBatch> l_draw in m_draw_queue)
-                l_draw(m_sprite_batch);
+            foreach (KeyValuePair<int, Action<SpriteBatch>> l_draw in m_draw_queue.OrderBy(d => d.Key))
+                l_draw.Value(m_sprite_batch);
             m_sprite_batch.End();
             m_draw_queue.Clear();
         }
 
-        /// <summary>Queues a 2D drawing; the queue is drawn in order at the end of the frame.</summary>
-        internal void Queue(Action<SpriteBatch> a_draw)
+        /// <summary>
+        /// Queues a 2D drawing; the queue is drawn at the end of the frame, each screen's text over
+        /// its pictures (the font manager draws last).
+        /// </summary>
+        internal void Queue(Action<SpriteBatch> a_draw, bool an_is_text = false)
         {
             if (m_content_loaded)
-                m_draw_queue.Add(a_draw);
+                m_draw_queue.Add(new KeyValuePair<int, Action<SpriteBatch>>(an_is_text ? m_layer + 1 : m_layer, a_draw));
         }
 
         internal void DrawRectangle(Rectangle a_rectangle, Color a_color)
