@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Input;
@@ -55,6 +56,16 @@ namespace WipeZero.Tests
         {
             Step(1, a_key);
             Step(1);
+        }
+
+        /// <summary>Leaves whatever a test opened: the stack holds the main menu alone again.</summary>
+        public void BackToMainMenu()
+        {
+            foreach (EvGameScreen l_screen in Engine.ScreenManager.Screens.ToArray())
+                Engine.ScreenManager.RemoveScreen(l_screen);
+            Engine.PauseWorld = false;
+            Engine.ScreenManager.AddScreen(new GameScreens.MainMenuScreen(Engine));
+            Step(30);
         }
 
         public void Dispose()

@@ -16,6 +16,6 @@ namespace WipeZero.Game
         /// <summary>
         /// Steering forces are scaled by k / (k - 1), so k must not be 1; 1.02 gives 51.
         /// </summary>
-        public static float m_force_coefficient = 1.02f;
+        public static float m_force_coefficient = 1.002f;
     }
 }
