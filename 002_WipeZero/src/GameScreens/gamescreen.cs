@@ -505,6 +505,12 @@ namespace WipeZero.GameScreens
             // the shape does not exist until then.
             m_engine.CameraManager.Target = m_race.Player.Shape;
 
+            // The player's car takes the car console commands while this race is on.
+            EvDebugCommand.DelCommand("LoadCar");
+            EvDebugCommand.AddCommand("LoadCar", new EvDebugCommand.CommandFunction(Player.LoadCar), "Load the player's car settings");
+            EvDebugCommand.DelCommand("SetParameter");
+            EvDebugCommand.AddCommand("SetParameter", new EvDebugCommand.CommandFunction(Player.SetCarParameter), "Set a parameter of the player's car");
+
             base.Initialize();
         }
 
