@@ -20,7 +20,10 @@ namespace Evolv.EvGameState.EvGameScreens.EvMenuItems
 
         public string Text { get; set; }
         public string Description;
-        /// <summary>Where the entry is drawn; Vector2.Zero places it in the menu's column.</summary>
+        /// <summary>
+        /// Offset of the entry in the menu's column: X from the menu's left edge, Y as extra space
+        /// above the entry (the entries below move down with it).
+        /// </summary>
         public Vector2 Position { get; set; }
         public Color SelectedEntryColor { get; set; } = Color.White;
         public Color UnselectedEntryColor { get; set; } = Color.Gray;
@@ -155,7 +158,8 @@ namespace Evolv.EvGameState.EvGameScreens.EvMenuScreens
             {
                 EvMenuItem l_entry = m_menu_entries[i];
                 bool l_selected = i == m_selected_entry;
-                Vector2 l_at = l_entry.Position != Vector2.Zero ? l_entry.Position : l_position;
+                l_position.Y += l_entry.Position.Y;
+                Vector2 l_at = new Vector2(l_position.X + l_entry.Position.X, l_position.Y);
                 float l_scale = l_entry.FontSize;
                 if (l_selected)
                     l_scale *= 1 + l_entry.PulsateRange * (float)Math.Sin(m_time.TotalSeconds * l_entry.PulsateSpeed);

@@ -32,9 +32,12 @@ namespace WipeZero.Tests
             Game = new WipeZero();
             Game.RunOneFrame();
             Engine = (EvEngine)Game.Components[0];
-            // The splash screen loads the save and gives way to the main menu.
-            for (int i = 0; i < 600 && !(Top is GameScreens.MainMenuScreen); i++)
+            // The splash screen loads the save (on a worker thread) and gives way to the main menu.
+            for (int i = 0; i < 3000 && !(Top is GameScreens.MainMenuScreen); i++)
+            {
                 Step();
+                System.Threading.Thread.Sleep(1);
+            }
             Assert.IsType<GameScreens.MainMenuScreen>(Top);
         }
 

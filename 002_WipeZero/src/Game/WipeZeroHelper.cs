@@ -14,7 +14,8 @@ namespace WipeZero.Game
         public static float m_gravity_coefficient = 40.0f;
 
         /// <summary>
-        /// Steering forces are scaled by k / (k - 1), so k must not be 1; 1.02 gives 51.
+        /// Steering forces are scaled by k / (k - 1), so k must not be 1; 1.002 gives 501, which turns
+        /// the cars (42000 to 62000 in mass) at up to about 1.3 radians a second.
         /// </summary>
         public static float m_force_coefficient = 1.002f;
     }
