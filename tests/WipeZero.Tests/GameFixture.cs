@@ -7,7 +7,9 @@ using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Storage;
 using Evolv;
 using Evolv.EvGameState;
+using Evolv.EvGameState.EvGameScreens;
 using Evolv.EvInput;
+using EvSharedStruct;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -43,15 +45,38 @@ namespace WipeZero.Tests
 
         public EvGameScreen Top { get { return Engine.ScreenManager.Screens[Engine.ScreenManager.Screens.Count - 1]; } }
 
-        /// <summary>Frames of the engine (world, screens) at 60 Hz, with these keys held on pad one.</summary>
+        /// <summary>Frames of the engine (update and draw) at 60 Hz, with these keys held on pad one.</summary>
         public void Step(int a_frames = 1, params Keys[] a_keys)
         {
             for (int i = 0; i < a_frames; i++)
             {
                 m_total += FRAME;
+                GameTime l_time = new GameTime(m_total, FRAME);
                 EvGamePadsManager.Update(new KeyboardState(a_keys));
-                Engine.UpdateFrame(new GameTime(m_total, FRAME));
+                Engine.UpdateFrame(l_time);
+                Engine.Draw(l_time);
             }
+        }
+
+        /// <summary>Frames until a_done holds (at most a_frames); says whether it did.</summary>
+        public bool StepUntil(Func<bool> a_done, int a_frames = 600)
+        {
+            for (int i = 0; i < a_frames && !a_done(); i++)
+                Step();
+            return a_done();
+        }
+
+        /// <summary>
+        /// Starts a race as DifficultySelectionScreen does (a new GameScreen through the loading
+        /// screen) and runs frames until it is on top.
+        /// </summary>
+        public GameScreens.GameScreen StartRace(global::WipeZero.Game.Race.RaceType a_type, string a_car, string a_race, string a_difficulty, string a_championship = null)
+        {
+            WipeZeroSettings l_settings = Game.Content.Load<WipeZeroSettings>(Path.Combine(EvDirectories.ContentDirectory, "Settings/GameSettings"));
+            GameScreens.GameScreen l_screen = new GameScreens.GameScreen(Engine, WipeZero.Saves.GetData, l_settings, a_car, a_race, a_type, a_difficulty, null, a_championship);
+            EvLoadingScreen.Load(Engine, Engine.ScreenManager, true, l_screen);
+            Assert.True(StepUntil(() => Top == l_screen));
+            return l_screen;
         }
 
         /// <summary>Presses and releases a key, one frame each.</summary>
@@ -67,6 +92,7 @@ namespace WipeZero.Tests
             foreach (EvGameScreen l_screen in Engine.ScreenManager.Screens.ToArray())
                 Engine.ScreenManager.RemoveScreen(l_screen);
             Engine.PauseWorld = false;
+            Engine.ResetGameWorld();
             Engine.ScreenManager.AddScreen(new GameScreens.MainMenuScreen(Engine));
             Step(30);
         }

@@ -35,6 +35,13 @@ namespace Evolv.EvSound
             m_volumes[a_category] = a_volume;
         }
 
+        /// <summary>The volume kept for a category; full (1) until one is set.</summary>
+        internal float GetVolume(string a_category)
+        {
+            float l_volume;
+            return m_volumes.TryGetValue(a_category, out l_volume) ? l_volume : 1.0f;
+        }
+
         /// <summary>Opens the streaming wave bank: there is none here.</summary>
         public void SetStreamedWaveBank(string a_file)
         {

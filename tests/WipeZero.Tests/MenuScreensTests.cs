@@ -1,0 +1,434 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.GamerServices;
+using Microsoft.Xna.Framework.Input;
+using Microsoft.Xna.Framework.Storage;
+using Evolv;
+using Evolv.EvGameState;
+using Evolv.EvGameState.EvGameScreens;
+using Evolv.EvGameState.EvGameScreens.EvMenuItems;
+using Evolv.EvGraphics.Ev2DItems;
+using Evolv.EvHighScores;
+using Evolv.EvSettings;
+using EvSharedStruct;
+using WipeZero.Game;
+using WipeZero.GameScreens;
+using Xunit;
+
+namespace WipeZero.Tests
+{
+    /// <summary>The menus around the race, driven from the main menu with the keys of pad one.</summary>
+    [Collection("game")]
+    public class MenuScreensTests
+    {
+        private const int SINGLE_RACE = 0, CHAMPIONSHIP = 1, HIGH_SCORES = 3, OPTIONS = 4;
+
+        private readonly GameFixture m_game;
+
+        public MenuScreensTests(GameFixture a_game)
+        {
+            m_game = a_game;
+        }
+
+        /// <summary>
+        /// Frames as the game runs them: updated with these keys held, then drawn (the loading
+        /// screen and the high score table move on in Draw).
+        /// </summary>
+        private void Run(int a_frames, params Keys[] a_keys)
+        {
+            for (int i = 0; i < a_frames; i++)
+            {
+                m_game.Step(1, a_keys);
+                m_game.Engine.Draw(new GameTime(TimeSpan.Zero, GameFixture.FRAME));
+            }
+        }
+
+        /// <summary>Presses and releases a key, then lets the screens settle.</summary>
+        private void Tap(Keys a_key, int a_settle = 1)
+        {
+            Run(1, a_key);
+            Run(a_settle);
+        }
+
+        /// <summary>Moves the main menu's selection down a_downs times and selects.</summary>
+        private void OpenFromMainMenu(int a_downs)
+        {
+            Run(20);
+            for (int i = 0; i < a_downs; i++)
+                Tap(Keys.Down);
+            Tap(Keys.Enter, 40);
+        }
+
+        private IList<EvGameScreen> Screens { get { return m_game.Engine.ScreenManager.Screens; } }
+
+        private static WipeZeroSettings Settings()
+        {
+            return ContentAndSaveTests.NewContent().Load<WipeZeroSettings>(Path.Combine(EvDirectories.ContentDirectory, "Settings/GameSettings"));
+        }
+
+        private static T Field<T>(object an_object, string a_name)
+        {
+            return (T)an_object.GetType().GetField(a_name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(an_object);
+        }
+
+        private void RunUntilRace()
+        {
+            for (int i = 0; i < 600 && !(m_game.Top is GameScreen); i++)
+                Run(1);
+        }
+
+        [Fact]
+        public void SingleRaceGoesThroughTrackShipAndDifficultyToTheRace()
+        {
+            try
+            {
+                OpenFromMainMenu(SINGLE_RACE);
+                RaceSelectionScreen l_tracks = Assert.IsType<RaceSelectionScreen>(m_game.Top);
+                Assert.Equal(Race.SCREEN_RACES_NAMES, l_tracks.MenuEntries.Select(e => e.Text).ToArray());
+
+                Tap(Keys.Down);
+                Tap(Keys.Enter, 20);
+                ShipSelectionScreen l_ships = Assert.IsType<ShipSelectionScreen>(m_game.Top);
+                Assert.Equal(Settings().m_car_info.Select(c => c.m_screen_name), l_ships.MenuEntries.Select(e => e.Text));
+
+                Tap(Keys.Down);
+                Tap(Keys.Down);
+                Tap(Keys.Enter, 20);
+                DifficultySelectionScreen l_difficulty = Assert.IsType<DifficultySelectionScreen>(m_game.Top);
+                Assert.Equal(new[] { "Recruit", "Pilot", "Ace" }, l_difficulty.MenuEntries.Select(e => e.Text).ToArray());
+
+                Tap(Keys.Enter);
+                Assert.IsType<EvLoadingScreen>(m_game.Top);
+                RunUntilRace();
+
+                // The loading screen has removed every menu; the race runs with the chosen ship.
+                GameScreen l_race = Assert.IsType<GameScreen>(Assert.Single(Screens));
+                Assert.Equal(l_ships.MenuEntries[2].Text, l_race.Player.CarScreenName);
+            }
+            finally
+            {
+                m_game.BackToMainMenu();
+            }
+        }
+
+        [Fact]
+        public void ChampionshipGoesThroughShipAndDifficultyToItsRace()
+        {
+            try
+            {
+                OpenFromMainMenu(CHAMPIONSHIP);
+                ChampionshipSelectionScreen l_cups = Assert.IsType<ChampionshipSelectionScreen>(m_game.Top);
+                Assert.Equal(Settings().m_championship_info.Select(c => c.m_screen_name), l_cups.MenuEntries.Select(e => e.Text));
+
+                Tap(Keys.Down);
+                Tap(Keys.Down);
+                Tap(Keys.Enter, 20);
+                Assert.IsType<ShipSelectionScreen>(m_game.Top);
+                Tap(Keys.Enter, 20);
+                Assert.IsType<DifficultySelectionScreen>(m_game.Top);
+                Tap(Keys.Enter);
+                RunUntilRace();
+
+                GameScreen l_race = Assert.IsType<GameScreen>(Assert.Single(Screens));
+                Assert.Equal(Championship.m_championshipNames[2], l_race.Championship.Name);
+                Assert.Equal(Car.CarNames[0], l_race.Championship.Player);
+            }
+            finally
+            {
+                m_game.BackToMainMenu();
+            }
+        }
+
+        [Fact]
+        public void CancelGoesBackToTheScreenBefore()
+        {
+            try
+            {
+                OpenFromMainMenu(SINGLE_RACE);
+                Tap(Keys.Enter, 20);
+                Tap(Keys.Enter, 20);
+                Assert.IsType<DifficultySelectionScreen>(m_game.Top);
+
+                Tap(Keys.Escape, 40);
+                Assert.IsType<ShipSelectionScreen>(m_game.Top);
+                Tap(Keys.Escape, 40);
+                Assert.IsType<RaceSelectionScreen>(m_game.Top);
+                Tap(Keys.Escape, 40);
+                Assert.IsType<MainMenuScreen>(Assert.Single(Screens));
+
+                foreach (int l_entry in new[] { CHAMPIONSHIP, OPTIONS })
+                {
+                    OpenFromMainMenu(l_entry);
+                    Assert.IsNotType<MainMenuScreen>(m_game.Top);
+                    Tap(Keys.Escape, 40);
+                    Assert.IsType<MainMenuScreen>(Assert.Single(Screens));
+                    ((MainMenuScreen)m_game.Top).SelectedEntryIndex = 0;
+                }
+            }
+            finally
+            {
+                m_game.BackToMainMenu();
+            }
+        }
+
+        [Fact]
+        public void LockedTrackIsDrawnRedAndSelectingItDoesNothing()
+        {
+            WipeZero.Saves.GetData.m_raceInfos[1].m_locked = true;
+            try
+            {
+                OpenFromMainMenu(SINGLE_RACE);
+                RaceSelectionScreen l_tracks = Assert.IsType<RaceSelectionScreen>(m_game.Top);
+                Assert.Equal(Color.White, l_tracks.MenuEntries[0].SelectedEntryColor);
+                Assert.Equal(Color.Red, l_tracks.MenuEntries[1].SelectedEntryColor);
+
+                Tap(Keys.Down);
+                Tap(Keys.Enter, 20);
+                Assert.Same(l_tracks, m_game.Top);
+                Assert.Equal(1, l_tracks.SelectedEntryIndex);
+            }
+            finally
+            {
+                WipeZero.Saves.GetData.m_raceInfos[1].m_locked = false;
+                m_game.BackToMainMenu();
+            }
+        }
+
+        [Fact]
+        public void ShipBarsSpanTheRangeOfTheShipsFromATenthUp()
+        {
+            // Speeds 100..240; acceleration, turning and grip count per unit of mass, so ship 7
+            // (raw acceleration 400, mass 8) rates below ship 0 (raw 100, mass 1).
+            WipeZeroSettings l_settings = Settings();
+            for (int i = 0; i < 8; i++)
+            {
+                CarInfo l_car = l_settings.m_car_info[i];
+                l_car.m_speed = 100 + 20 * i;
+                l_car.m_mass = 1 + i;
+                l_car.m_acceleration = 100 + 300 * i / 7f;
+                l_car.m_boost = 5;
+                l_car.m_angle = 2 * (1 + i);
+            }
+            l_settings.m_car_info[3].m_boost = 9;
+
+            ShipSelectionScreen l_ships = new ShipSelectionScreen(m_game.Engine, Race.RACES_NAMES[0], WipeZero.Saves.GetData, Race.RaceType.NORMAL, null, l_settings);
+            m_game.Engine.ScreenManager.AddScreen(l_ships);
+            try
+            {
+                Func<string, float> l_bar = a_name => Field<EvProgressBar>(l_ships, a_name).ProgressStatus;
+
+                m_game.Step();
+                Assert.Equal(0.1f, l_bar("m_speedBar"), 4);
+                Assert.Equal(1.1f, l_bar("m_accelerationBar"), 4);
+                Assert.Equal(0.1f, l_bar("m_boostBar"), 4);
+
+                l_ships.SelectedEntryIndex = 3;
+                m_game.Step();
+                Assert.Equal(0.1f + 60f / 140, l_bar("m_speedBar"), 4);
+                Assert.Equal(1.1f, l_bar("m_boostBar"), 4);
+
+                l_ships.SelectedEntryIndex = 7;
+                m_game.Step();
+                Assert.Equal(1.1f, l_bar("m_speedBar"), 4);
+                Assert.Equal(0.1f, l_bar("m_accelerationBar"), 4);
+                // Equal turning per unit of mass: a zero range leaves the bar undefined.
+                Assert.True(float.IsNaN(l_bar("m_angleBar")));
+            }
+            finally
+            {
+                m_game.BackToMainMenu();
+            }
+        }
+
+        [Fact]
+        public void OptionsApplyTheVolumesAndAcceptWritesTheSaveThenLeaves()
+        {
+            EvEngine l_engine = m_game.Engine;
+            try
+            {
+                OpenFromMainMenu(OPTIONS);
+                OptionsScreen l_options = Assert.IsType<OptionsScreen>(m_game.Top);
+
+                Tap(Keys.Down);
+                Tap(Keys.Right);
+                Assert.Equal("Deactivated", ((EvArrowListMenuEntry<string>)l_options.MenuEntries[1]).CurrentElement);
+                Tap(Keys.Down);
+                Run(30, Keys.Left);
+                Run(1);
+                Tap(Keys.Down);
+                Run(10, Keys.Left);
+                Run(1);
+                Assert.Equal(0.7f, l_engine.SoundManager.GetVolume("Music"), 2);
+                Assert.Equal(0.9f, l_engine.SoundManager.GetVolume("Default"), 2);
+
+                Tap(Keys.Enter, 40);
+                Assert.IsType<MainMenuScreen>(Assert.Single(Screens));
+                WipeZeroSave l_stored = (WipeZeroSave)EvSettings.Load(Path.Combine(StorageDevice.RootPath, EvEngine.GameTitle, "save.xml"), typeof(WipeZeroSave));
+                Assert.False(l_stored.rumble);
+                Assert.Equal(0.7f, l_stored.m_musicVolume, 2);
+                Assert.Equal(0.9f, l_stored.m_fXVolume, 2);
+
+                OpenFromMainMenu(OPTIONS);
+                l_options = Assert.IsType<OptionsScreen>(m_game.Top);
+                Assert.Equal("Deactivated", ((EvArrowListMenuEntry<string>)l_options.MenuEntries[1]).CurrentElement);
+            }
+            finally
+            {
+                WipeZeroSave l_save = WipeZero.Saves.GetData;
+                l_save.rumble = true;
+                l_save.m_musicVolume = 1.0f;
+                l_save.m_fXVolume = 1.0f;
+                WipeZero.Saves.SaveData();
+                m_game.BackToMainMenu();
+            }
+        }
+
+        [Fact]
+        public void PadLayoutConfig1IsAlternativeAndConfig2IsDefault()
+        {
+            try
+            {
+                foreach (Controls.eControls l_layout in new[] { Controls.eControls.Alternative, Controls.eControls.Default })
+                {
+                    WipeZero.Saves.GetData.config = (int)l_layout;
+                    OpenFromMainMenu(OPTIONS);
+                    OptionsScreen l_options = Assert.IsType<OptionsScreen>(m_game.Top);
+                    EvArrowListMenuEntry<string> l_pad = (EvArrowListMenuEntry<string>)l_options.MenuEntries[0];
+                    Assert.Equal(l_layout == Controls.eControls.Alternative ? "Config 1" : "Config 2", l_pad.CurrentElement);
+
+                    Tap(Keys.Right);
+                    Tap(Keys.Enter, 40);
+                    Assert.NotEqual((int)l_layout, WipeZero.Saves.GetData.config);
+                    ((MainMenuScreen)m_game.Top).SelectedEntryIndex = 0;
+                }
+            }
+            finally
+            {
+                WipeZero.Saves.GetData.config = (int)Controls.eControls.Alternative;
+                WipeZero.Saves.SaveData();
+                m_game.BackToMainMenu();
+            }
+        }
+
+        [Fact]
+        public void HighScoreTableSwitchesTrackBothWaysAndSelectLeaves()
+        {
+            try
+            {
+                OpenFromMainMenu(HIGH_SCORES);
+                Tap(Keys.Enter, 20);
+                EvHighScoreScreen l_table = Assert.IsType<EvHighScoreScreen>(m_game.Top);
+                Assert.Equal("TOP 50: Ring Ko", l_table.MenuTitle);
+
+                Tap(Keys.Left, 30);
+                Assert.Equal("TOP 50: Ancestral Temple", l_table.MenuTitle);
+                Tap(Keys.Right, 30);
+                Tap(Keys.Right, 30);
+                Assert.Equal("TOP 50: Silent Step", l_table.MenuTitle);
+
+                Tap(Keys.Enter, 40);
+                Assert.IsType<MainMenuScreen>(Assert.Single(Screens));
+            }
+            finally
+            {
+                m_game.BackToMainMenu();
+            }
+        }
+
+        [Fact]
+        public void HighScoreTableKeepsTheFiftyBestTimesBestFirst()
+        {
+            EvHighScoreComponent l_scores = m_game.Engine.GetHighScoreComponent();
+            Random l_random = new Random(7);
+            List<int> l_seconds = Enumerable.Range(60, 60).OrderBy(s => l_random.Next()).ToList();
+            foreach (int l_time in l_seconds)
+                l_scores.SetNewScore(PlayerIndex.One, TimeSpan.FromSeconds(l_time), "Order and cap", l_time.ToString());
+            l_scores.SetNewScore(PlayerIndex.One, TimeSpan.FromSeconds(70), "Order and cap", "second 70");
+            l_scores.SetNewScore(PlayerIndex.One, TimeSpan.FromSeconds(500), "Order and cap", "too slow");
+
+            Highscore[] l_table = new Highscore[EvHighScoreScreen.HIGHSCORES_LIST_COUNT + 1];
+            l_scores.GetHighscores(l_table, "Order and cap");
+
+            Assert.Null(l_table[50]);
+            List<double> l_times = l_table.Take(50).Select(h => h.Score.TotalSeconds).ToList();
+            Assert.Equal(l_times.OrderBy(t => t), l_times);
+            Assert.Equal(60, l_times[0]);
+            Assert.Equal(new[] { "70", "second 70" }, l_table.Where(h => h != null && h.Score.TotalSeconds == 70).Select(h => h.Extra));
+            Assert.Equal(108, l_times[49]);
+        }
+
+        [Fact]
+        public void InTrialHighScoresAskFirstAndOpenAtOnceWhenBought()
+        {
+            try
+            {
+                OpenFromMainMenu(HIGH_SCORES);
+                EvMsgBox l_notice = Assert.IsType<EvMsgBox>(m_game.Top);
+                Assert.Equal("Online highscores are disabled in trial mode.", Field<string>(l_notice, "m_message"));
+                Tap(Keys.Escape, 30);
+                Assert.IsType<MainMenuScreen>(Assert.Single(Screens));
+
+                Guide.SimulateTrialMode = false;
+                Tap(Keys.Enter, 20);
+                Assert.IsType<EvHighScoreScreen>(m_game.Top);
+            }
+            finally
+            {
+                Guide.SimulateTrialMode = true;
+                m_game.BackToMainMenu();
+            }
+        }
+
+        [Fact]
+        public void BuyEntryOpensTheBuyPathAndTheGameStaysInTrial()
+        {
+            try
+            {
+                Run(20);
+                Tap(Keys.Up);
+                Assert.Equal("Buy Game!", ((MainMenuScreen)m_game.Top).MenuEntries[6].Text);
+                Tap(Keys.Enter, 20);
+                Assert.IsType<EvUpsaleScreen>(m_game.Top);
+
+                Tap(Keys.Enter, 30);
+                MainMenuScreen l_menu = Assert.IsType<MainMenuScreen>(Assert.Single(Screens));
+                Assert.True(Guide.IsTrialMode);
+                Assert.Equal(7, l_menu.MenuEntries.Count);
+            }
+            finally
+            {
+                m_game.BackToMainMenu();
+            }
+        }
+
+        [Fact]
+        public void TrialEndsAfterTheIdleTimeOutAndAKeyRestartsTheWait()
+        {
+            FieldInfo l_should_exit = typeof(Microsoft.Xna.Framework.Game).GetField("_shouldExit", BindingFlags.NonPublic | BindingFlags.Instance);
+            FieldInfo l_suppress_draw = typeof(Microsoft.Xna.Framework.Game).GetField("_suppressDraw", BindingFlags.NonPublic | BindingFlags.Instance);
+            int l_frames = (int)(EvGameScreen.DEMO_TIME_OUT.TotalSeconds * 60);
+            try
+            {
+                m_game.Press(Keys.Left);
+                m_game.Step(l_frames - 60);
+                m_game.Press(Keys.Left);
+                m_game.Step(l_frames - 60);
+                Assert.False((bool)l_should_exit.GetValue(m_game.Game));
+
+                m_game.Step(120);
+                Assert.True((bool)l_should_exit.GetValue(m_game.Game));
+            }
+            finally
+            {
+                // The fixture's game goes on for the other tests.
+                l_should_exit.SetValue(m_game.Game, false);
+                l_suppress_draw.SetValue(m_game.Game, false);
+                m_game.BackToMainMenu();
+            }
+        }
+    }
+}
