@@ -13,6 +13,7 @@ using Evolv.EvGameState.EvGameScreens;
 using Evolv.EvGameState.EvGameScreens.EvMenuItems;
 using Evolv.EvGraphics.Ev2DItems;
 using Evolv.EvHighScores;
+using Evolv.EvInput;
 using Evolv.EvSettings;
 using EvSharedStruct;
 using WipeZero.Game;
@@ -34,30 +35,18 @@ namespace WipeZero.Tests
             m_game = a_game;
         }
 
-        /// <summary>
-        /// Frames as the game runs them: updated with these keys held, then drawn (the loading
-        /// screen and the high score table move on in Draw).
-        /// </summary>
-        private void Run(int a_frames, params Keys[] a_keys)
-        {
-            for (int i = 0; i < a_frames; i++)
-            {
-                m_game.Step(1, a_keys);
-                m_game.Engine.Draw(new GameTime(TimeSpan.Zero, GameFixture.FRAME));
-            }
-        }
-
         /// <summary>Presses and releases a key, then lets the screens settle.</summary>
-        private void Tap(Keys a_key, int a_settle = 1)
+        private void Tap(Keys a_key, int a_settle = 0)
         {
-            Run(1, a_key);
-            Run(a_settle);
+            m_game.Press(a_key);
+            m_game.Step(a_settle);
         }
 
-        /// <summary>Moves the main menu's selection down a_downs times and selects.</summary>
+        /// <summary>Opens the main menu entry a_downs places below the first, with the keys.</summary>
         private void OpenFromMainMenu(int a_downs)
         {
-            Run(20);
+            ((MainMenuScreen)m_game.Top).SelectedEntryIndex = 0;
+            m_game.Step(20);
             for (int i = 0; i < a_downs; i++)
                 Tap(Keys.Down);
             Tap(Keys.Enter, 40);
@@ -73,12 +62,6 @@ namespace WipeZero.Tests
         private static T Field<T>(object an_object, string a_name)
         {
             return (T)an_object.GetType().GetField(a_name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(an_object);
-        }
-
-        private void RunUntilRace()
-        {
-            for (int i = 0; i < 600 && !(m_game.Top is GameScreen); i++)
-                Run(1);
         }
 
         [Fact]
@@ -103,7 +86,7 @@ namespace WipeZero.Tests
 
                 Tap(Keys.Enter);
                 Assert.IsType<EvLoadingScreen>(m_game.Top);
-                RunUntilRace();
+                Assert.True(m_game.StepUntil(() => m_game.Top is GameScreen));
 
                 // The loading screen has removed every menu; the race runs with the chosen ship.
                 GameScreen l_race = Assert.IsType<GameScreen>(Assert.Single(Screens));
@@ -131,7 +114,7 @@ namespace WipeZero.Tests
                 Tap(Keys.Enter, 20);
                 Assert.IsType<DifficultySelectionScreen>(m_game.Top);
                 Tap(Keys.Enter);
-                RunUntilRace();
+                Assert.True(m_game.StepUntil(() => m_game.Top is GameScreen));
 
                 GameScreen l_race = Assert.IsType<GameScreen>(Assert.Single(Screens));
                 Assert.Equal(Championship.m_championshipNames[2], l_race.Championship.Name);
@@ -166,7 +149,6 @@ namespace WipeZero.Tests
                     Assert.IsNotType<MainMenuScreen>(m_game.Top);
                     Tap(Keys.Escape, 40);
                     Assert.IsType<MainMenuScreen>(Assert.Single(Screens));
-                    ((MainMenuScreen)m_game.Top).SelectedEntryIndex = 0;
                 }
             }
             finally
@@ -201,8 +183,8 @@ namespace WipeZero.Tests
         [Fact]
         public void ShipBarsSpanTheRangeOfTheShipsFromATenthUp()
         {
-            // Speeds 100..240; acceleration, turning and grip count per unit of mass, so ship 7
-            // (raw acceleration 400, mass 8) rates below ship 0 (raw 100, mass 1).
+            // Speeds 100..240; acceleration and turning count per unit of mass, so ship 7 (raw
+            // acceleration 400, mass 8) rates below ship 0 (raw 100, mass 1).
             WipeZeroSettings l_settings = Settings();
             for (int i = 0; i < 8; i++)
             {
@@ -211,7 +193,7 @@ namespace WipeZero.Tests
                 l_car.m_mass = 1 + i;
                 l_car.m_acceleration = 100 + 300 * i / 7f;
                 l_car.m_boost = 5;
-                l_car.m_angle = 2 * (1 + i);
+                l_car.m_angle = 10;
             }
             l_settings.m_car_info[3].m_boost = 9;
 
@@ -225,6 +207,7 @@ namespace WipeZero.Tests
                 Assert.Equal(0.1f, l_bar("m_speedBar"), 4);
                 Assert.Equal(1.1f, l_bar("m_accelerationBar"), 4);
                 Assert.Equal(0.1f, l_bar("m_boostBar"), 4);
+                Assert.Equal(1.1f, l_bar("m_angleBar"), 4);
 
                 l_ships.SelectedEntryIndex = 3;
                 m_game.Step();
@@ -235,8 +218,7 @@ namespace WipeZero.Tests
                 m_game.Step();
                 Assert.Equal(1.1f, l_bar("m_speedBar"), 4);
                 Assert.Equal(0.1f, l_bar("m_accelerationBar"), 4);
-                // Equal turning per unit of mass: a zero range leaves the bar undefined.
-                Assert.True(float.IsNaN(l_bar("m_angleBar")));
+                Assert.Equal(0.1f, l_bar("m_angleBar"), 4);
             }
             finally
             {
@@ -248,6 +230,9 @@ namespace WipeZero.Tests
         public void OptionsApplyTheVolumesAndAcceptWritesTheSaveThenLeaves()
         {
             EvEngine l_engine = m_game.Engine;
+            WipeZero.Saves.GetData.rumble = true;
+            WipeZero.Saves.GetData.m_musicVolume = 1.0f;
+            WipeZero.Saves.GetData.m_fXVolume = 1.0f;
             try
             {
                 OpenFromMainMenu(OPTIONS);
@@ -257,11 +242,11 @@ namespace WipeZero.Tests
                 Tap(Keys.Right);
                 Assert.Equal("Deactivated", ((EvArrowListMenuEntry<string>)l_options.MenuEntries[1]).CurrentElement);
                 Tap(Keys.Down);
-                Run(30, Keys.Left);
-                Run(1);
+                m_game.Step(30, Keys.Left);
+                m_game.Step();
                 Tap(Keys.Down);
-                Run(10, Keys.Left);
-                Run(1);
+                m_game.Step(10, Keys.Left);
+                m_game.Step();
                 Assert.Equal(0.7f, l_engine.SoundManager.GetVolume("Music"), 2);
                 Assert.Equal(0.9f, l_engine.SoundManager.GetVolume("Default"), 2);
 
@@ -303,7 +288,6 @@ namespace WipeZero.Tests
                     Tap(Keys.Right);
                     Tap(Keys.Enter, 40);
                     Assert.NotEqual((int)l_layout, WipeZero.Saves.GetData.config);
-                    ((MainMenuScreen)m_game.Top).SelectedEntryIndex = 0;
                 }
             }
             finally
@@ -373,7 +357,7 @@ namespace WipeZero.Tests
                 Assert.IsType<MainMenuScreen>(Assert.Single(Screens));
 
                 Guide.SimulateTrialMode = false;
-                Tap(Keys.Enter, 20);
+                OpenFromMainMenu(HIGH_SCORES);
                 Assert.IsType<EvHighScoreScreen>(m_game.Top);
             }
             finally
@@ -388,7 +372,7 @@ namespace WipeZero.Tests
         {
             try
             {
-                Run(20);
+                m_game.Step(20);
                 Tap(Keys.Up);
                 Assert.Equal("Buy Game!", ((MainMenuScreen)m_game.Top).MenuEntries[6].Text);
                 Tap(Keys.Enter, 20);
@@ -405,21 +389,34 @@ namespace WipeZero.Tests
             }
         }
 
+        /// <summary>Updates without input (and without drawing) in whole seconds of game time.</summary>
+        private void StayIdle(TimeSpan a_time)
+        {
+            for (TimeSpan l_idle = TimeSpan.Zero; l_idle < a_time; l_idle += TimeSpan.FromSeconds(1))
+            {
+                EvGamePadsManager.Update(new KeyboardState());
+                m_game.Engine.UpdateFrame(new GameTime(TimeSpan.Zero, TimeSpan.FromSeconds(1)));
+            }
+        }
+
         [Fact]
         public void TrialEndsAfterTheIdleTimeOutAndAKeyRestartsTheWait()
         {
+            // Game.Exit only raises this flag; the game loop would then close the window.
             FieldInfo l_should_exit = typeof(Microsoft.Xna.Framework.Game).GetField("_shouldExit", BindingFlags.NonPublic | BindingFlags.Instance);
             FieldInfo l_suppress_draw = typeof(Microsoft.Xna.Framework.Game).GetField("_suppressDraw", BindingFlags.NonPublic | BindingFlags.Instance);
-            int l_frames = (int)(EvGameScreen.DEMO_TIME_OUT.TotalSeconds * 60);
+            TimeSpan l_almost = EvGameScreen.DEMO_TIME_OUT - TimeSpan.FromSeconds(2);
+            // Whatever an earlier test left idle is not this test's.
+            l_should_exit.SetValue(m_game.Game, false);
             try
             {
                 m_game.Press(Keys.Left);
-                m_game.Step(l_frames - 60);
+                StayIdle(l_almost);
                 m_game.Press(Keys.Left);
-                m_game.Step(l_frames - 60);
+                StayIdle(l_almost);
                 Assert.False((bool)l_should_exit.GetValue(m_game.Game));
 
-                m_game.Step(120);
+                StayIdle(TimeSpan.FromSeconds(3));
                 Assert.True((bool)l_should_exit.GetValue(m_game.Game));
             }
             finally
