@@ -75,9 +75,10 @@ namespace Evolv
             ScreenManager.PendingScreens.Add(a_screen);
         }
 
+        /// <summary>Clears the back buffer for the frame being drawn.</summary>
         public void ClearScreen(Color a_color)
         {
-            ScreenManager.ClearColor = a_color;
+            Game.GraphicsDevice.Clear(a_color);
         }
 
         /// <summary>The glow post-process draws nothing here; only its state is kept.</summary>

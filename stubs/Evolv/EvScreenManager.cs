@@ -29,7 +29,7 @@ namespace Evolv.EvGameState
         /// <summary>Game time since the last button or key was pressed (the demo idle time-out).</summary>
         internal TimeSpan IdleTime { get; private set; }
 
-        internal Color ClearColor = new Color(16, 24, 40);
+        private static readonly Color CLEAR_COLOR = new Color(16, 24, 40);
 
         public EvScreenManager(EvEngine an_engine)
         {
@@ -108,7 +108,9 @@ namespace Evolv.EvGameState
                     if (!l_other_screen_has_focus)
                     {
                         l_other_screen_has_focus = true;
-                        l_screen.UpdateInput(l_input);
+                        // A screen that has just asked to leave keeps the focus but takes no more input.
+                        if (!l_screen.IsExiting)
+                            l_screen.UpdateInput(l_input);
                     }
                     if (!l_screen.IsPopup)
                         l_covered = true;
@@ -118,7 +120,7 @@ namespace Evolv.EvGameState
 
         public void Draw(GameTime a_game_time)
         {
-            Game.GraphicsDevice.Clear(ClearColor);
+            Game.GraphicsDevice.Clear(CLEAR_COLOR);
             EvGameScreen[] l_screens = m_screens.ToArray();
             for (int i = 0; i < l_screens.Length; i++)
             {

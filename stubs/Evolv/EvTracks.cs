@@ -107,7 +107,8 @@ namespace Evolv.EvTracks
             a_width = MathHelper.Lerp(m_widths[l_index], m_widths[l_next], l_t);
             a_length = (l_index + l_t) * m_segment_length;
             // Right is Cross(Up, Forward), so that Cross(Forward, Right) is Up, as the game's
-            // Respawn builds the car's upright frame from them.
+            // Respawn builds the car's upright frame from them. It points to the driver's left
+            // (XNA's own Right is Cross(Forward, Up)); the game only uses it for sides.
             a_frame = Matrix.Identity;
             a_frame.Forward = l_forward;
             a_frame.Right = Vector3.Normalize(Vector3.Cross(l_up, l_forward));

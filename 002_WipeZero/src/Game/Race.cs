@@ -265,6 +265,7 @@ namespace WipeZero.Game
             if (m_Player.Lap > m_NbLap)
             {
                 m_LapTime[m_Player.Lap - 2] = m_Chrono.CurrentLapTime;
+                m_Chrono.NewLap();
                 EndRace();
             }
             else

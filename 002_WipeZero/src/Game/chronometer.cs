@@ -147,6 +147,7 @@ namespace WipeZero.Game
             m_paused = false;
             m_currentLapTime = TimeSpan.Zero;
             m_currentTotalTime = TimeSpan.Zero;
+            m_bestLap = TimeSpan.Zero;
             // Clearing the flags below lets the countdown cues play again on the next start.
             m_countdown_elapsed = -6.0;
             m_3 = false;

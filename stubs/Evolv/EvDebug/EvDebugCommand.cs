@@ -109,7 +109,7 @@ namespace Evolv.EvDebug
             {
                 l_command.m_function(l_words);
             }
-            catch (FormatException l_exception)
+            catch (Exception l_exception)
             {
                 Print(l_words[0] + ": " + l_exception.Message);
             }
