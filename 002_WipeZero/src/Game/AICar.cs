@@ -745,9 +745,9 @@ namespace WipeZero.Game
                             {
                                 Matrix l_matrix160;
                                 Engine.TrackLine.GetTrackPositionMatrix(CurrentSegment + 160, 0, out l_trackWidth, out l_trackOffset, out l_matrix160);
-                                // TrackMatrix is overwritten here with the matrix 160 segments
-                                // ahead. Later reads of TrackMatrix in this frame see that value.
-                                TrackMatrix = l_matrix160;
+                                // The matrix 160 segments ahead is compared with the car's track
+                                // matrix below, as in StateNormal.
+                                l_matrix = l_matrix160;
 
                                 l_trackVector = TrackMatrix.Forward;
                                 l_trackVector.Y = 0;
