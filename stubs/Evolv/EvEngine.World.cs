@@ -24,10 +24,6 @@ namespace Evolv
         private EvPhysicsWorld m_physics_world;
         private EvGraphicWorldSettings m_world_settings;
         private EvTrack m_track;
-        private string m_skybox_name;
-        private bool m_world_loaded;
-        private List<EvModel> m_models = new List<EvModel>();
-        private List<EvParticlesSystem> m_particles_systems = new List<EvParticlesSystem>();
 
         public EvCameraManager CameraManager { get; private set; }
 
@@ -55,7 +51,6 @@ namespace Evolv
         public void CreateWorld(string a_world_name, ContentManager a_content)
         {
             m_world_settings = a_content.Load<EvGraphicWorldSettings>(Path.Combine(EvDirectories.ContentDirectory, "worlds/" + a_world_name));
-            m_world_loaded = false;
         }
 
         /// <summary>Loads a track (tracks/&lt;name&gt;), builds its centre line and guard rails.</summary>
@@ -67,43 +62,34 @@ namespace Evolv
             return m_track;
         }
 
-        /// <summary>The skybox draws nothing; its name is kept.</summary>
+        /// <summary>The skybox draws nothing.</summary>
         public void CreateSkybox(string a_skybox_name, ContentManager a_content)
         {
-            m_skybox_name = a_skybox_name;
         }
 
+        /// <summary>The world is ready once CreateWorld and CreateTrack have run.</summary>
         public void LoadWorld()
         {
-            m_world_loaded = true;
         }
 
-        /// <summary>Drops the world, the track, the bodies, models and particle systems.</summary>
+        /// <summary>Drops the world, the track and the bodies.</summary>
         public void ResetGameWorld()
         {
             m_physics_world.Clear();
             m_world_settings = null;
             m_track = null;
             TrackLine = null;
-            m_skybox_name = null;
-            m_world_loaded = false;
-            m_models.Clear();
-            m_particles_systems.Clear();
             CameraManager.Target = null;
         }
 
         public EvParticlesSystem CreateParticleSystem(string a_name, ContentManager a_content)
         {
-            EvParticlesSystem l_system = new EvParticlesSystem();
-            m_particles_systems.Add(l_system);
-            return l_system;
+            return new EvParticlesSystem();
         }
 
         public EvModel CreateModel(string a_file, ContentManager a_content)
         {
-            EvModel l_model = new EvModel();
-            m_models.Add(l_model);
-            return l_model;
+            return new EvModel();
         }
 
         /// <summary>

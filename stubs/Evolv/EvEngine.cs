@@ -81,12 +81,10 @@ namespace Evolv
             Game.GraphicsDevice.Clear(a_color);
         }
 
-        /// <summary>The glow post-process draws nothing here; only its state is kept.</summary>
+        /// <summary>The glow post-process draws nothing here.</summary>
         public void ActivateGlow()
         {
-            m_glow_activated = true;
         }
-        private bool m_glow_activated;
 
         partial void InitializeWorld();
         partial void UpdateWorld(GameTime a_game_time);
