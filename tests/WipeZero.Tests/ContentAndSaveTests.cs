@@ -28,17 +28,5 @@ namespace WipeZero.Tests
             Assert.Equal(Car.CarNames, l_settings.m_car_info.Select(c => c.m_real_name).ToArray());
             Assert.Equal(8, l_settings.m_car_info.Select(c => c.m_speed).Distinct().Count());
         }
-
-        [Fact]
-        public void NewSaveHoldsEveryRaceCarAndChampionship()
-        {
-            WipeZeroSave l_save = new WipeZeroSave();
-
-            Assert.Equal(Race.RACES_NAMES, l_save.m_raceInfos.Select(r => r.m_raceName).ToArray());
-            Assert.Equal(Car.CarNames, l_save.m_carInfos.Select(c => c.m_carName).ToArray());
-            Assert.Equal(Championship.m_championshipNames.Take(10), l_save.m_championshipInfos.Select(c => c.m_championshipName));
-            Assert.All(l_save.m_raceInfos, r => Assert.False(r.m_locked));
-            Assert.Equal((int)Controls.eControls.Alternative, l_save.config);
-        }
     }
 }

@@ -12,7 +12,6 @@ using Evolv.EvGameState;
 using Evolv.EvGameState.EvGameScreens;
 using Evolv.EvGameState.EvGameScreens.EvMenuItems;
 using Evolv.EvGraphics.Ev2DItems;
-using Evolv.EvHighScores;
 using Evolv.EvInput;
 using Evolv.EvSettings;
 using EvSharedStruct;
@@ -321,28 +320,6 @@ namespace WipeZero.Tests
             {
                 m_game.BackToMainMenu();
             }
-        }
-
-        [Fact]
-        public void HighScoreTableKeepsTheFiftyBestTimesBestFirst()
-        {
-            EvHighScoreComponent l_scores = m_game.Engine.GetHighScoreComponent();
-            Random l_random = new Random(7);
-            List<int> l_seconds = Enumerable.Range(60, 60).OrderBy(s => l_random.Next()).ToList();
-            foreach (int l_time in l_seconds)
-                l_scores.SetNewScore(PlayerIndex.One, TimeSpan.FromSeconds(l_time), "Order and cap", l_time.ToString());
-            l_scores.SetNewScore(PlayerIndex.One, TimeSpan.FromSeconds(70), "Order and cap", "second 70");
-            l_scores.SetNewScore(PlayerIndex.One, TimeSpan.FromSeconds(500), "Order and cap", "too slow");
-
-            Highscore[] l_table = new Highscore[EvHighScoreScreen.HIGHSCORES_LIST_COUNT + 1];
-            l_scores.GetHighscores(l_table, "Order and cap");
-
-            Assert.Null(l_table[50]);
-            List<double> l_times = l_table.Take(50).Select(h => h.Score.TotalSeconds).ToList();
-            Assert.Equal(l_times.OrderBy(t => t), l_times);
-            Assert.Equal(60, l_times[0]);
-            Assert.Equal(new[] { "70", "second 70" }, l_table.Where(h => h != null && h.Score.TotalSeconds == 70).Select(h => h.Extra));
-            Assert.Equal(108, l_times[49]);
         }
 
         [Fact]

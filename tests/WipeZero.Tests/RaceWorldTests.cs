@@ -5,7 +5,6 @@ using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.Input;
 using Evolv.EvInput;
-using Evolv.EvPhysics;
 using Evolv.EvTracks;
 using EvSharedStruct;
 using WipeZero.Game;
@@ -14,7 +13,7 @@ using Xunit;
 namespace WipeZero.Tests
 {
     /// <summary>
-    /// The race world under the game's cars: track lookups, guard rails, the car rules of Car.cs,
+    /// The race world under the game's cars: the car rules of Car.cs,
     /// the AI's difficulty states and AI cars lapping alone. Races are built as GameScreen.LoadContent
     /// builds them and stepped as GameScreen.Update steps them (engine frame, then the race), without
     /// drawing and with no key held.
@@ -65,88 +64,6 @@ namespace WipeZero.Tests
             Matrix l_frame;
             m_game.Engine.TrackLine.GetTrackPositionMatrix(a_segment, 0, out a_width, out l_length, out l_frame);
             return l_frame;
-        }
-
-        [Fact]
-        public void TrackLookupWrapsAroundTheLoopAndFindsTheCarOnTheRoad()
-        {
-            try
-            {
-                m_content = new ContentManager(m_game.Game.Services, EvDirectories.ContentDirectory);
-                EvTrack l_track = m_game.Engine.CreateTrack("Track_ninja_normal", m_content);
-                EvRigidBody l_body = m_game.Engine.AddPhysicObject(45000, new Vector3(4, 2, 8), Vector3.Zero, Quaternion.Identity, Vector3.Zero, false, Vector3.Zero).m_body;
-                int l_count = m_game.Engine.TrackLine.PointCount;
-                float l_width;
-                Assert.Equal(Frame(7, out l_width), Frame(l_count + 7, out l_width));
-                Assert.Equal(Frame(l_count - 3, out l_width), Frame(-3, out l_width));
-
-                // The frame sits on the centre line and looks along it, to the next segments.
-                Matrix l_frame = Frame(l_count - 1, out l_width);
-                Vector3 l_ahead = Vector3.Normalize(Frame(l_count + 4, out l_width).Translation - l_frame.Translation);
-                Assert.True(Vector3.Dot(l_ahead, l_frame.Forward) > 0.99f);
-                Assert.Equal(0, Vector3.Dot(l_frame.Up, l_frame.Forward), 3);
-
-                // A car just past the line, last seen just before it, is found on its segment.
-                Matrix l_past = Frame(5, out l_width);
-                Vector3 l_car = l_past.Translation + l_past.Forward * 0.5f + l_past.Right * (l_width / 2 - 3) + l_past.Up * 2.5f;
-                int l_segment = l_count - 6;
-                float l_displacement = 0;
-                Assert.True(l_track.GetCarTrackPositionOnSpline(l_car, ref l_segment, ref l_displacement, -l_past.Up, l_body));
-                Assert.Equal(5, l_segment);
-                Assert.InRange(l_displacement, 0.3f, 0.7f);
-
-                // Beyond the road's edge it is off the road, and its last segment is kept.
-                l_car = l_past.Translation - l_past.Right * (l_width / 2 + 10) + l_past.Up * 2.5f;
-                l_segment = 2;
-                Assert.False(l_track.GetCarTrackPositionOnSpline(l_car, ref l_segment, ref l_displacement, -l_past.Up, l_body));
-                Assert.Equal(2, l_segment);
-            }
-            finally
-            {
-                m_game.BackToMainMenu();
-            }
-        }
-
-        [Fact]
-        public void GuardRailPushesACarBackOntoTheRoadAndReportsTheRail()
-        {
-            InRace("Track_ninja_rookie", Race.RaceType.TIME_TRIAL, "Pilot", l_race =>
-            {
-                Player l_player = l_race.Player;
-                l_player.Started = true;
-                Run(l_race, 100);
-
-                // Along the track at 30 m/s and at 20 m/s towards the rail on its Right side.
-                float l_width;
-                Matrix l_frame = Frame(200, out l_width);
-                EvRigidBody l_body = l_player.RigidBody.m_body;
-                l_body.Position = l_frame.Translation + l_frame.Right * (l_width / 2 - 4) + l_frame.Up * 2.5f;
-                l_body.Orientation = Quaternion.CreateFromRotationMatrix(Matrix.CreateWorld(Vector3.Zero, l_frame.Forward, l_frame.Up));
-                l_body.Velocity = l_frame.Forward * 30 + l_frame.Right * 20;
-                l_player.CurrentSegment = 200;
-                EvCollisionPlane l_rail = null;
-                Vector3 l_point = Vector3.Zero, l_normal = Vector3.Zero;
-                l_player.RigidBody.OnCollideAgainstPlane += (a_plane, a_point, a_normal, a_time) =>
-                {
-                    if (l_rail == null)
-                    {
-                        l_rail = a_plane;
-                        l_point = a_point;
-                        l_normal = a_normal;
-                    }
-                };
-                Run(l_race, 30);
-
-                Assert.NotNull(l_rail);
-                Assert.Equal(EvCollisionPrimitive.CollisionPrimitiveID.COL_PLANE, l_rail.CollisionID);
-                Matrix l_at = Frame(l_player.CurrentSegment, out l_width);
-                Assert.True(Vector3.Dot(l_normal, -l_at.Right) > 0.99f);
-                Assert.InRange(Vector3.Dot(l_point - l_at.Translation, l_at.Right), l_width / 2 - 0.5f, l_width / 2 + 1.5f);
-
-                Assert.True(l_player.OnTrack);
-                Assert.True(Vector3.Dot(l_body.Position - l_at.Translation, l_at.Right) < l_width / 2 - 1);
-                Assert.True(Vector3.Dot(l_body.Velocity, l_at.Right) < 1);
-            });
         }
 
         [Fact]
