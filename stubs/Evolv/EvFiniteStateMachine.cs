@@ -13,14 +13,13 @@ namespace Evolv.EvFiniteStateMachine
     }
 
     /// <summary>
-    /// A state: the owner's begin, update and end callbacks.
+    /// A state: the owner's begin, update and end callbacks (the owner itself is not kept).
     /// </summary>
     public class EvStateTemplate<T>
     {
         public delegate void PFNSTATE();
         public delegate void PFNSTATET(GameTime a_game_time);
 
-        private T m_owner;
         private PFNSTATE m_begin;
         private PFNSTATET m_update;
         private PFNSTATE m_end;
@@ -31,7 +30,6 @@ namespace Evolv.EvFiniteStateMachine
 
         public void Set(T an_owner, PFNSTATE a_begin, PFNSTATET an_update, PFNSTATE an_end)
         {
-            m_owner = an_owner;
             m_begin = a_begin;
             m_update = an_update;
             m_end = an_end;

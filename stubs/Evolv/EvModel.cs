@@ -37,14 +37,12 @@ namespace Evolv.EvGraphics.EvParticles
     }
 
     /// <summary>
-    /// Emits (nothing) into a system from a point that moves with the emitter.
+    /// Emits (nothing) into a system; the game moves it along with the car.
     /// </summary>
     public class EvParticlesEmitter
     {
         public EvParticlesSystem System;
         public Matrix Orientation = Matrix.Identity;
-
-        private Vector3 m_position;
 
         public EvParticlesEmitter(EvParticlesSystem a_system)
         {
@@ -53,12 +51,10 @@ namespace Evolv.EvGraphics.EvParticles
 
         public void Start(Vector3 a_position, GameTime a_game_time)
         {
-            m_position = a_position;
         }
 
         public void Update(GameTime a_game_time, Vector3 a_position)
         {
-            m_position = a_position;
         }
     }
 }
