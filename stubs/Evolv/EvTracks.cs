@@ -126,8 +126,12 @@ namespace Evolv.EvTracks
 
         internal int Wrap(int a_index)
         {
-            int l_count = m_points.Length;
-            return ((a_index % l_count) + l_count) % l_count;
+            return Wrap(a_index, m_points.Length);
+        }
+
+        private static int Wrap(int a_index, int a_count)
+        {
+            return ((a_index % a_count) + a_count) % a_count;
         }
 
         /// <summary>
@@ -226,10 +230,10 @@ namespace Evolv.EvTracks
             int l_count = a_controls.Count;
             int l_span = (int)Math.Floor(a_u);
             float l_t = a_u - l_span;
-            return Vector3.CatmullRom(a_controls[((l_span - 1) % l_count + l_count) % l_count],
-                                      a_controls[(l_span % l_count + l_count) % l_count],
-                                      a_controls[((l_span + 1) % l_count + l_count) % l_count],
-                                      a_controls[((l_span + 2) % l_count + l_count) % l_count],
+            return Vector3.CatmullRom(a_controls[Wrap(l_span - 1, l_count)],
+                                      a_controls[Wrap(l_span, l_count)],
+                                      a_controls[Wrap(l_span + 1, l_count)],
+                                      a_controls[Wrap(l_span + 2, l_count)],
                                       l_t);
         }
     }
