@@ -16,10 +16,16 @@ namespace WipeZero.Tests
             return new ContentManager(new GameServiceContainer(), EvDirectories.ContentDirectory);
         }
 
+        /// <summary>The game's settings, loaded as MainMenuScreen loads them.</summary>
+        public static WipeZeroSettings GameSettings()
+        {
+            return NewContent().Load<WipeZeroSettings>(Path.Combine(EvDirectories.ContentDirectory, "Settings/GameSettings"));
+        }
+
         [Fact]
         public void GameSettingsLoadThroughTheProjectReader()
         {
-            WipeZeroSettings l_settings = NewContent().Load<WipeZeroSettings>(Path.Combine(EvDirectories.ContentDirectory, "Settings/GameSettings"));
+            WipeZeroSettings l_settings = GameSettings();
 
             Assert.Equal(Race.RACES_NAMES, l_settings.m_races_info.Select(r => r.m_real_name).ToArray());
             Assert.Equal(Race.SCREEN_RACES_NAMES, l_settings.m_races_info.Select(r => r.m_screen_name).ToArray());

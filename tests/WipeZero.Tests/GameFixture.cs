@@ -9,7 +9,6 @@ using Evolv;
 using Evolv.EvGameState;
 using Evolv.EvGameState.EvGameScreens;
 using Evolv.EvInput;
-using EvSharedStruct;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -72,8 +71,7 @@ namespace WipeZero.Tests
         /// </summary>
         public GameScreens.GameScreen StartRace(global::WipeZero.Game.Race.RaceType a_type, string a_car, string a_race, string a_difficulty, string a_championship = null)
         {
-            WipeZeroSettings l_settings = Game.Content.Load<WipeZeroSettings>(Path.Combine(EvDirectories.ContentDirectory, "Settings/GameSettings"));
-            GameScreens.GameScreen l_screen = new GameScreens.GameScreen(Engine, WipeZero.Saves.GetData, l_settings, a_car, a_race, a_type, a_difficulty, null, a_championship);
+            GameScreens.GameScreen l_screen = new GameScreens.GameScreen(Engine, WipeZero.Saves.GetData, ContentAndSaveTests.GameSettings(), a_car, a_race, a_type, a_difficulty, null, a_championship);
             EvLoadingScreen.Load(Engine, Engine.ScreenManager, true, l_screen);
             Assert.True(StepUntil(() => Top == l_screen));
             return l_screen;

@@ -53,11 +53,6 @@ namespace WipeZero.Tests
 
         private IList<EvGameScreen> Screens { get { return m_game.Engine.ScreenManager.Screens; } }
 
-        private static WipeZeroSettings Settings()
-        {
-            return ContentAndSaveTests.NewContent().Load<WipeZeroSettings>(Path.Combine(EvDirectories.ContentDirectory, "Settings/GameSettings"));
-        }
-
         private static T Field<T>(object an_object, string a_name)
         {
             return (T)an_object.GetType().GetField(a_name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(an_object);
@@ -75,7 +70,7 @@ namespace WipeZero.Tests
                 Tap(Keys.Down);
                 Tap(Keys.Enter, 20);
                 ShipSelectionScreen l_ships = Assert.IsType<ShipSelectionScreen>(m_game.Top);
-                Assert.Equal(Settings().m_car_info.Select(c => c.m_screen_name), l_ships.MenuEntries.Select(e => e.Text));
+                Assert.Equal(ContentAndSaveTests.GameSettings().m_car_info.Select(c => c.m_screen_name), l_ships.MenuEntries.Select(e => e.Text));
 
                 Tap(Keys.Down);
                 Tap(Keys.Down);
@@ -104,7 +99,7 @@ namespace WipeZero.Tests
             {
                 OpenFromMainMenu(CHAMPIONSHIP);
                 ChampionshipSelectionScreen l_cups = Assert.IsType<ChampionshipSelectionScreen>(m_game.Top);
-                Assert.Equal(Settings().m_championship_info.Select(c => c.m_screen_name), l_cups.MenuEntries.Select(e => e.Text));
+                Assert.Equal(ContentAndSaveTests.GameSettings().m_championship_info.Select(c => c.m_screen_name), l_cups.MenuEntries.Select(e => e.Text));
 
                 Tap(Keys.Down);
                 Tap(Keys.Down);
@@ -184,7 +179,7 @@ namespace WipeZero.Tests
         {
             // Speeds 100..240; acceleration and turning count per unit of mass, so ship 7 (raw
             // acceleration 400, mass 8) rates below ship 0 (raw 100, mass 1).
-            WipeZeroSettings l_settings = Settings();
+            WipeZeroSettings l_settings = ContentAndSaveTests.GameSettings();
             for (int i = 0; i < 8; i++)
             {
                 CarInfo l_car = l_settings.m_car_info[i];

@@ -5,7 +5,6 @@ using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.Input;
 using Evolv.EvInput;
-using Evolv.EvTracks;
 using EvSharedStruct;
 using WipeZero.Game;
 using Xunit;
@@ -33,8 +32,7 @@ namespace WipeZero.Tests
         private void InRace(string a_track, Race.RaceType a_type, string a_difficulty, Action<Race> a_test)
         {
             m_content = new ContentManager(m_game.Game.Services, EvDirectories.ContentDirectory);
-            WipeZeroSettings l_settings = m_content.Load<WipeZeroSettings>(Path.Combine(EvDirectories.ContentDirectory, "Settings/GameSettings"));
-            Race l_race = new Race(m_game.Engine, l_settings, "Ninja1", a_track, a_type, a_difficulty, m_content, null, 1);
+            Race l_race = new Race(m_game.Engine, ContentAndSaveTests.GameSettings(), "Ninja1", a_track, a_type, a_difficulty, m_content, null, 1);
             try
             {
                 l_race.Load();
