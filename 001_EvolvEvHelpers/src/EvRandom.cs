@@ -6,14 +6,17 @@ namespace Evolv.EvHelpers
     {
         #region Variables
         /// <summary>
+        /// One generator shared by every read, so reads in quick succession differ
+        /// </summary>
+        private static Random rnd = new Random();
+
+        /// <summary>
         /// Current Random Value from RNG
         /// </summary>
         public static double RandomColor
         {
-            // Each read builds its own Random instead of reusing one.
             get
             {
-                Random rnd = new Random();
                 // NextDouble yields a value from zero up to, but never reaching, one.
                 return rnd.NextDouble();
             }
