@@ -38,7 +38,7 @@ namespace WipeZero.Tests
             WipeZeroSave l_save = WipeZero.Saves.GetData;
             l_save.m_raceInfos[2].m_bestTime = 83456;
             l_save.m_raceInfos[2].m_bestLapTime = 27000;
-            l_save.m_carInfos[5].m_locked = true;
+            l_save.m_carInfos[5].m_locked = false;
             l_save.config = (int)Controls.eControls.Default;
             l_save.rumble = false;
             l_save.m_musicVolume = 0.25f;
@@ -48,7 +48,7 @@ namespace WipeZero.Tests
             WipeZeroSave l_loaded = LoadAsAtStart();
             Assert.Equal(83456, l_loaded.m_raceInfos[2].m_bestTime);
             Assert.Equal(27000, l_loaded.m_raceInfos[2].m_bestLapTime);
-            Assert.True(l_loaded.m_carInfos[5].m_locked);
+            Assert.False(l_loaded.m_carInfos[5].m_locked);
             Assert.Equal((int)Controls.eControls.Default, l_loaded.config);
             Assert.False(l_loaded.rumble);
             Assert.Equal(0.25f, l_loaded.m_musicVolume);
@@ -61,6 +61,15 @@ namespace WipeZero.Tests
                 Assert.Equal(0, l_default.m_raceInfos[2].m_bestTime);
                 Assert.Equal((int)Controls.eControls.Alternative, l_default.config);
                 Assert.True(l_default.rumble);
+                // Only the first ship of each team is open on a new save.
+                Assert.False(l_default.m_carInfos[3].m_locked);
+                Assert.True(l_default.m_carInfos[4].m_locked);
+
+                // A write that fails (the file's place is taken by a folder) keeps the progress.
+                Directory.CreateDirectory(Path.Combine(StorageDevice.RootPath, WipeZeroFixtureTitle, "save.xml"));
+                l_default.m_raceInfos[2].m_bestTime = 1000;
+                WipeZero.Saves.SaveData();
+                Assert.Equal(1000, WipeZero.Saves.GetData.m_raceInfos[2].m_bestTime);
             }
             finally
             {

@@ -434,10 +434,15 @@ namespace WipeZero.Tests
                 Assert.Same(l_pause, m_game.Top);
                 Assert.Equal(l_countdown, l_race.Chrono.Countdown);
 
-                // Options comes back to the pause menu; Start resumes.
+                // Options comes back to the pause menu, and Start there leaves it paused; Start on
+                // the pause menu resumes.
                 m_game.Press(Keys.Down);
                 m_game.Press(Keys.Enter);
                 Assert.True(m_game.StepUntil(() => m_game.Top is OptionsScreen));
+                m_game.Press(Keys.P);
+                m_game.Step(30);
+                Assert.Contains(l_pause, m_game.Engine.ScreenManager.Screens);
+                Assert.True(m_game.Engine.PauseWorld);
                 m_game.Press(Keys.Escape);
                 Assert.True(m_game.StepUntil(() => m_game.Top == l_pause));
                 m_game.Press(Keys.Up);

@@ -45,6 +45,10 @@ namespace WipeZero.Game
         /// the first update.
         /// </summary>
         private float m_last_AI_update_time = AI_FREQUENCY_UPDATE;
+        /// <summary>
+        /// One generator for every AI car, so boost draws in the same frame are independent.
+        /// </summary>
+        private static Random m_random = new Random();
 
         //-----------------------------------------
         public AICar(String a_FilePath,
@@ -104,7 +108,7 @@ namespace WipeZero.Game
 
                 Vector3 l_trackVectorForward = TrackMatrix.Forward;
                 l_trackVectorForward.Y = 0;
-                Vector3 l_vectorCarForward = TrackMatrix.Forward;
+                Vector3 l_vectorCarForward = Shape.World.Forward;
                 l_vectorCarForward.Y = 0;
                 double l_angleToTrack = Math.Acos(Vector3. Dot(l_trackVectorForward, l_vectorCarForward));
 
@@ -586,8 +590,7 @@ namespace WipeZero.Game
                                     {
                                         // One chance in five per qualifying frame, so a boost
                                         // comes a few frames into a long straight, not at once.
-                                        Random l_random = new Random();
-                                        int l_nb = l_random.Next() % 5;
+                                        int l_nb = m_random.Next() % 5;
                                         if (l_nb == 0)
                                             Boost();
                                     }
@@ -765,8 +768,7 @@ namespace WipeZero.Game
                                     double a_angleToTurn280 = Math.Acos(Vector3.Dot(l_trackVector, l_carVector));
                                     if (a_angleToTurn280 < Math.PI / 6)
                                     {
-                                        Random l_random = new Random();
-                                        int l_nb = l_random.Next() % 5;
+                                        int l_nb = m_random.Next() % 5;
                                         if (l_nb == 0)
                                             Boost();
                                     }

@@ -826,10 +826,10 @@ namespace WipeZero.Game
             m_CheckPoints = 0;
             m_CurrentSegment = 0;
             m_Lap = 0;
-            // Respawn runs before m_started is cleared, so a reset car is still placed 50 units up
-            // when it was started before the reset.
-            Respawn();
+            // m_started is cleared before Respawn, so a reset car is placed at the hover height on
+            // the grid, not 50 units up.
             m_started = false;
+            Respawn();
             m_time_started = 0d;
         }
 
@@ -938,6 +938,8 @@ namespace WipeZero.Game
                 m_PositionReactor = l_settings.m_CarEmitterReactor;
                 m_PositionReactor2 = l_settings.m_CarEmitterReactor2;
 
+                if (m_SystemTrail != null)
+                    m_SystemTrail.Dispose();
                 m_SystemTrail = m_Engine.CreateParticleSystem(l_settings.m_CarReactorSystem, m_content);
                 m_EmitterReactor = new EvParticlesEmitter(m_SystemTrail);
                 m_EmitterReactor2 = new EvParticlesEmitter(m_SystemTrail);
@@ -990,7 +992,11 @@ namespace WipeZero.Game
 
             m_EmitterCollision.Start(new Vector3(0, 0, 0), new GameTime());
 
-            // A new cue is started on every load without stopping the previous one.
+            // A new cue is started on every load; the previous one is stopped first.
+            if (m_reactor_cue != null)
+                m_reactor_cue.Stop(AudioStopOptions.Immediate);
+            if (m_nozzle_cue != null)
+                m_nozzle_cue.Stop(AudioStopOptions.Immediate);
             m_reactor_cue = m_Engine.SoundManager.Play3DCue(m_engine_sound, this);
             m_nozzle_cue = m_Engine.SoundManager.Play3DCue(m_nozzle_sound, this);
         }
@@ -1213,8 +1219,11 @@ namespace WipeZero.Game
             else
             {
                 // Vibrations
-                if (WipeZero.Saves != null && WipeZero.Saves.GetData.rumble)
-                    EvGamePadsManager.GetGamePad(EvEngine.DefaultPlayerIndex).SetVibration(0, 0);
+                if (!(this is AICar))
+                {
+                    if (WipeZero.Saves != null && WipeZero.Saves.GetData.rumble)
+                        EvGamePadsManager.GetGamePad(EvEngine.DefaultPlayerIndex).SetVibration(0, 0);
+                }
             }
 
             Vector3 vTrackUp = TrackMatrix.Up;

@@ -446,9 +446,8 @@ namespace WipeZero.Game
             }
 
             // Angle between the car's backward axis and the track's backward axis. The Acos input
-            // is not clamped, so a dot product a rounding error past 1 can give NaN, and the
-            // warning test below is then false.
-            double angle = Math.Acos(Vector3.Dot(this.Shape.World.Backward, this.TrackMatrix.Backward));
+            // is clamped, so a dot product a rounding error past 1 does not give NaN.
+            double angle = Math.Acos(MathHelper.Clamp(Vector3.Dot(this.Shape.World.Backward, this.TrackMatrix.Backward), -1.0f, 1.0f));
             // 2π/3 is 120 degrees. The warning shows only while on the track and more than 120
             // degrees off the track direction, so a sideways slide does not trigger it.
             if (angle > (Math.PI * 2 / 3) && OnTrack)

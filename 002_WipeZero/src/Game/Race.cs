@@ -152,13 +152,13 @@ namespace WipeZero.Game
                         }
                     }
 
-                    // Random is seeded from the clock, and creating it anew on each pass in a
-                    // tight loop can give several equal seeds. The order still comes out a full
-                    // permutation, because each picked car is taken out of the list.
+                    // One generator serves the whole shuffle, so the picks do not repeat a clock
+                    // seed. The order comes out a full permutation, because each picked car is
+                    // taken out of the list.
+                    Random rnd = new Random();
                     while (carsRank.Count > 0)
                     {
 
-                        Random rnd = new Random();
                         int index = rnd.Next() % carsRank.Count;
                         m_cars.Add(carsRank[index]);
                         carsRank.RemoveAt(index);

@@ -169,7 +169,6 @@ namespace WipeZero.Game
                 }
 
                 m_carInfos[i] = carInfo;
-				carInfo.m_locked = false;
             }
 
             for (int i = 0; i < 10; i++)
@@ -216,7 +215,7 @@ namespace WipeZero.Game
                 {
                     #region SAVE_DATA
                     // Open a storage container.
-                    StorageContainer container = EvEngine.StorageDevice.OpenContainer(EvEngine.GameTitle);
+                    using StorageContainer container = EvEngine.StorageDevice.OpenContainer(EvEngine.GameTitle);
 
                     // Get the path of the save game.
                     string filename = Path.Combine(container.Path, "save.xml");
@@ -232,7 +231,12 @@ namespace WipeZero.Game
                     #endregion
                 }
             }
-            catch { }
+            catch
+            {
+                // A failed write leaves the cache as the copy nulled it; it is put back from the
+                // copy so GetData keeps the player's progress.
+                if (m_return == null) m_return = new WipeZeroSave(WipeZero.Saves, s_engine);
+            }
         }
 
         /// <summary>
@@ -278,7 +282,7 @@ namespace WipeZero.Game
                     if (EvEngine.StorageDevice.IsConnected && Microsoft.Xna.Framework.GamerServices.Gamer.SignedInGamers.Count > 0)
                     {
                         #region LOAD_DATA
-                        StorageContainer container = EvEngine.StorageDevice.OpenContainer(EvEngine.GameTitle);
+                        using StorageContainer container = EvEngine.StorageDevice.OpenContainer(EvEngine.GameTitle);
                         string filename = Path.Combine(container.Path.ToString(), "save.xml");
                         if (File.Exists(filename))
                         {

@@ -243,8 +243,7 @@ namespace WipeZero.GameScreens
                             // is pressed.
                             m_music_volume.ProgressStatus = Math.Max(m_music_volume.ProgressStatus - 0.01f, 0.0f);
                             m_engine.SoundManager.SetVolume("Music", m_music_volume.ProgressStatus);
-                            // Assumes saved data exists; the constructor allows it to be null, and
-                            // this line would then throw.
+                            // GetData is never null: with no saved data it builds a default save.
                             WipeZero.Saves.GetData.m_musicVolume = m_music_volume.ProgressStatus;
                         }
                         else if (EvInput.EvGamePadsManager.GetGamePad(Evolv.EvEngine.DefaultPlayerIndex).StickLeftX > 0.0f || EvInput.EvGamePadsManager.GetGamePad(Evolv.EvEngine.DefaultPlayerIndex).RightPressed)

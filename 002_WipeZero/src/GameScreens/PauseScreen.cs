@@ -193,7 +193,7 @@ namespace WipeZero.GameScreens
             EvGamePadsManager.StopAllVibrations();
             // Start toggles the pause, so pressing it again closes the menu and resumes the race
             // without using a menu entry.
-            if (EvGamePadsManager.GetGamePad(Evolv.EvEngine.DefaultPlayerIndex).StartJustPressed)
+            if (EvGamePadsManager.GetGamePad(Evolv.EvEngine.DefaultPlayerIndex).StartJustPressed && !an_other_screen_has_focus)
             {
                 ExitScreen();
                 m_engine.PauseWorld = false;

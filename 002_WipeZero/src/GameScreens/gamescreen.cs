@@ -127,9 +127,9 @@ namespace WipeZero.GameScreens
 
                 // Cars are drawn at random from the list until it is empty, so the AI order is
                 // shuffled.
+                Random rand = new Random();
                 while (cars.Count > 0)
                 {
-                    Random rand = new Random();
                     int pos = rand.Next() % cars.Count;
                     m_starting_rank.Add(cars[pos]);
                     cars.RemoveAt(pos);
@@ -391,7 +391,7 @@ namespace WipeZero.GameScreens
                     {
                         Saves.GetData.m_raceInfos[position].m_bestTime = (int)m_race.Chrono.CurrentTotalTime.TotalMilliseconds;
                         if (Gamer.SignedInGamers.Count > 0 && Gamer.SignedInGamers[EvEngine.DefaultPlayerIndex] != null)
-                            Saves.GetData.m_raceInfos[position].m_bestLapCar = Gamer.SignedInGamers[EvEngine.DefaultPlayerIndex].Gamertag;
+                            Saves.GetData.m_raceInfos[position].m_bestCar = Gamer.SignedInGamers[EvEngine.DefaultPlayerIndex].Gamertag;
                     }
 
                     //guardar melhores volta
@@ -412,7 +412,7 @@ namespace WipeZero.GameScreens
                     {
                         Saves.GetData.m_raceInfos[position].m_bestTime = (int)m_race.Chrono.CurrentTotalTime.TotalMilliseconds;
                         if (Gamer.SignedInGamers.Count > 0 && Gamer.SignedInGamers[EvEngine.DefaultPlayerIndex] != null)
-                            Saves.GetData.m_raceInfos[position].m_bestLapCar = Gamer.SignedInGamers[EvEngine.DefaultPlayerIndex].Gamertag;
+                            Saves.GetData.m_raceInfos[position].m_bestCar = Gamer.SignedInGamers[EvEngine.DefaultPlayerIndex].Gamertag;
                     }
 
                     //guardar melhores volta
