@@ -33,7 +33,7 @@ namespace EvSharedStruct
         public string m_road_texture_name = "Track\\Road";
         public string m_road_normal_name = "Track\\RoadNormal";
         public string m_back_road_texture_name = "Track\\RoadBack";
-        public string m_back_road_normal_name = "Track\\Road";
+        public string m_back_road_normal_name = "Track\\RoadNormal";
         public string m_guard_rail_texture_name = "Track\\Leitplanke";
         public string m_guard_rail_normal_name = "Track\\LeitplankeNormal";
 
