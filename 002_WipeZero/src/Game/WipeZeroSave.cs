@@ -227,7 +227,6 @@ namespace WipeZero.Game
                     // The copy on the line before nulled m_return. Setting it again keeps GetData
                     // from falling back to a blank default save.
                     m_return = new WipeZeroSave(WipeZero.Saves, s_engine);
-                    container.Dispose();
                     #endregion
                 }
             }
@@ -294,7 +293,6 @@ namespace WipeZero.Game
                             // is written until SaveData runs.
                             m_return = new WipeZeroSave();
                         }
-                        container.Dispose();
                         #endregion
                     }
                 }
